@@ -1,0 +1,140 @@
+using Microsoft.Office.Interop.Excel;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+
+public class Spreadsheet
+{
+  public string m_sName;
+  private Microsoft.Office.Interop.Excel.Workbook m_workbook;
+  private Microsoft.Office.Interop.Excel.Worksheet m_sheet;
+  private int m_nId;
+
+  public Spreadsheet(Microsoft.Office.Interop.Excel.Workbook workbook)
+  {
+    IEnumerator enumerator = null;
+    Sheets sheets = null;
+    this.m_workbook = workbook;
+    sheets = this.m_workbook.Worksheets;
+    enumerator = sheets.GetEnumerator();
+    enumerator.MoveNext();
+    this.m_sheet = (Microsoft.Office.Interop.Excel.Worksheet) enumerator.Current;
+  }
+
+  public void Close()
+  {
+    Excel.GetInstance().RemoveSpreadsheet(this.m_workbook.FullName);
+    this.m_workbook.Close(false, false, Type.Missing);
+    Marshal.ReleaseComObject(this.m_workbook);
+  }
+
+  public void Write(string sCellAddress, string sValue)
+  {
+    Microsoft.Office.Interop.Excel.Range range = null;
+    range = this.m_sheet.get_Range(sCellAddress, Type.Missing);
+    range.Value2 = sValue;
+  }
+
+  public byte Match(int nId)
+  {
+    if (this.m_nId == nId)
+    {
+      return 1;
+    }
+    return 0;
+  }
+}
+
+public class Excel
+{
+  private static Excel m_instance;
+  private Hashtable m_list;
+  private ApplicationClass m_appClass;
+  
+  private Excel()
+  {
+  }
+
+  public static Excel GetInstance()
+  {
+    if (Excel.m_instance == null)
+    {
+      Excel.m_instance = new Excel();
+      Excel.m_instance.Initialize();
+    }
+    return Excel.m_instance;
+  }
+
+  public void Initialize()
+  {
+    this.m_appClass = new ApplicationClass();
+    this.m_list = new Hashtable();
+  }
+
+  public void Terminate()
+  {
+    Spreadsheet spreadsheet;
+    spreadsheet = null;
+    try
+    {
+      for (IEnumerator enumerator = this.m_list.Values.GetEnumerator();enumerator.MoveNext();)
+      {
+      spreadsheet = ((Spreadsheet) enumerator.Current);
+      if (spreadsheet != null)
+      {
+        spreadsheet.Close();
+      }
+      }
+      if (this.m_appClass != null)
+      {
+      this.m_appClass.Workbooks.Close();
+      }
+    }
+    catch (Exception)
+    {
+    }
+    try
+    {
+      if (this.m_appClass != null)
+      {
+      this.m_appClass.Application.Quit();
+      Marshal.ReleaseComObject(this.m_appClass);
+      }
+    }
+    catch (Exception)
+    {
+    }
+    this.m_list = null;
+    Excel.m_instance = null;
+    this.m_appClass = null;
+    GC.Collect();
+    GC.WaitForPendingFinalizers();
+  }
+
+  public void RemoveSpreadsheet(string sKey)
+  {
+    sKey = sKey.ToUpper();
+    this.m_list.Remove(sKey);
+  }
+
+  public void SetVisible([MarshalAs(UnmanagedType.U1)] bool bVisible)
+  {
+    this.m_appClass.Visible = bVisible;
+  }
+
+  [return: MarshalAs(UnmanagedType.U1)]
+  public bool IsRunning()
+  {
+    bool flag = true;
+    try
+    {
+      flag = this.m_appClass.Visible;
+    }
+    catch (Exception)
+    {
+      flag = false;
+    }
+    return flag;
+  }
+}
