@@ -1,0 +1,27 @@
+using Microsoft.Office.Interop.Excel;
+using System.IO;
+using System.Runtime.InteropServices;
+using Xunit;
+
+public class ExcelTests
+{
+  [Fact]
+  public void WritePutsValueIntoCell()
+  {
+    Workbook workbook = null;
+    workbook = new ApplicationClass().Workbooks.Open(Path.GetTempFileName());
+    new Spreadsheet(workbook).Write("b2", "42");
+    Assert.Equal("42", workbook.Worksheets[0].get_Range("B2", null).Value2);
+  }
+
+  [Fact]
+  public void IsRunningUntilTerminate()
+  {
+    Excel excel = null;
+    excel = Excel.GetInstance();
+    excel.SetVisible(true);
+    Assert.True(excel.IsRunning());
+    excel.Terminate();
+    Assert.False(excel.IsRunning());
+  }
+}
