@@ -112,6 +112,16 @@ public class Excel
     GC.WaitForPendingFinalizers();
   }
 
+  public Spreadsheet OpenSpreadsheet(string sFileName)
+  {
+    Microsoft.Office.Interop.Excel.Workbook workbook = null;
+    Spreadsheet spreadsheet = null;
+    workbook = this.m_appClass.Workbooks.Open(sFileName);
+    spreadsheet = new Spreadsheet(workbook);
+    this.m_list[workbook.FullName.ToUpper()] = spreadsheet;
+    return spreadsheet;
+  }
+
   public void RemoveSpreadsheet(string sKey)
   {
     sKey = sKey.ToUpper();

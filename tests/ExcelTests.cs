@@ -24,4 +24,16 @@ public class ExcelTests
     excel.Terminate();
     Assert.False(excel.IsRunning());
   }
+
+  [Fact]
+  public void ClosedSpreadsheetRefusesWrite()
+  {
+    Excel excel = null;
+    Spreadsheet spreadsheet = null;
+    excel = Excel.GetInstance();
+    spreadsheet = excel.OpenSpreadsheet(Path.GetTempFileName());
+    spreadsheet.Close();
+    Assert.Throws<COMException>(() => spreadsheet.Write("A1", "1"));
+    excel.Terminate();
+  }
 }
