@@ -10,12 +10,14 @@ public class Spreadsheet
   private Microsoft.Office.Interop.Excel.Workbook m_workbook;
   private Microsoft.Office.Interop.Excel.Worksheet m_sheet;
   private int m_nId;
+  private static int m_nCount;
 
   public Spreadsheet(Microsoft.Office.Interop.Excel.Workbook workbook)
   {
     IEnumerator enumerator = null;
     Sheets sheets = null;
     this.m_workbook = workbook;
+    this.m_nId = ++Spreadsheet.m_nCount;
     sheets = this.m_workbook.Worksheets;
     enumerator = sheets.GetEnumerator();
     enumerator.MoveNext();

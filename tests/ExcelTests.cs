@@ -36,4 +36,24 @@ public class ExcelTests
     Assert.Throws<COMException>(() => spreadsheet.Write("A1", "1"));
     excel.Terminate();
   }
+
+  [Fact]
+  public void MatchNumbersSpreadsheetsInOrder()
+  {
+    Excel excel = null;
+    Spreadsheet first = null;
+    Spreadsheet second = null;
+    int nId = 1;
+    excel = Excel.GetInstance();
+    first = excel.OpenSpreadsheet(Path.GetTempFileName());
+    second = excel.OpenSpreadsheet(Path.GetTempFileName());
+    while (nId < 1000 && first.Match(nId) == 0)
+    {
+      nId++;
+    }
+    Assert.Equal(1, first.Match(nId));
+    Assert.Equal(1, second.Match(nId + 1));
+    Assert.Equal(0, second.Match(nId));
+    excel.Terminate();
+  }
 }
