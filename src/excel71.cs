@@ -80,7 +80,7 @@ public class Excel
     spreadsheet = null;
     try
     {
-      for (IEnumerator enumerator = this.m_list.Values.GetEnumerator();enumerator.MoveNext();)
+      for (IEnumerator enumerator = new ArrayList(this.m_list.Values).GetEnumerator();enumerator.MoveNext();)
       {
       spreadsheet = ((Spreadsheet) enumerator.Current);
       if (spreadsheet != null)

@@ -56,4 +56,20 @@ public class ExcelTests
     Assert.Equal(0, second.Match(nId));
     excel.Terminate();
   }
+
+  [Fact]
+  public void TerminateClosesEverySpreadsheet()
+  {
+    Excel excel = null;
+    Spreadsheet first = null;
+    Spreadsheet second = null;
+    excel = Excel.GetInstance();
+    first = excel.OpenSpreadsheet(Path.GetTempFileName());
+    second = excel.OpenSpreadsheet(Path.GetTempFileName());
+    excel.Terminate();
+    Assert.Throws<COMException>(() => first.Write("A1", "1"));
+    Assert.Throws<COMException>(() => second.Write("A1", "1"));
+    Assert.NotSame(excel, Excel.GetInstance());
+    Excel.GetInstance().Terminate();
+  }
 }
