@@ -141,7 +141,7 @@ public class Excel
     bool flag = true;
     try
     {
-      flag = this.m_appClass.Visible;
+      flag = this.m_appClass.Application != null;
     }
     catch (Exception)
     {

@@ -19,7 +19,6 @@ public class ExcelTests
   {
     Excel excel = null;
     excel = Excel.GetInstance();
-    excel.SetVisible(true);
     Assert.True(excel.IsRunning());
     excel.Terminate();
     Assert.False(excel.IsRunning());
