@@ -130,12 +130,11 @@ public class Excel
     this.m_list.Remove(sKey);
   }
 
-  public void SetVisible([MarshalAs(UnmanagedType.U1)] bool bVisible)
+  public void SetVisible(bool bVisible)
   {
     this.m_appClass.Visible = bVisible;
   }
 
-  [return: MarshalAs(UnmanagedType.U1)]
   public bool IsRunning()
   {
     bool flag = true;
