@@ -137,15 +137,15 @@ public class Excel
 
   public bool IsRunning()
   {
-    bool flag = true;
+    bool bRunning = true;
     try
     {
-      flag = this.m_appClass.Application != null;
+      bRunning = this.m_appClass.Application != null;
     }
     catch (Exception)
     {
-      flag = false;
+      bRunning = false;
     }
-    return flag;
+    return bRunning;
   }
 }
