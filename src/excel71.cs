@@ -15,11 +15,9 @@ public class Spreadsheet
   public Spreadsheet(Microsoft.Office.Interop.Excel.Workbook workbook)
   {
     IEnumerator enumerator = null;
-    Sheets sheets = null;
     this.m_workbook = workbook;
     this.m_nId = ++Spreadsheet.m_nCount;
-    sheets = this.m_workbook.Worksheets;
-    enumerator = sheets.GetEnumerator();
+    enumerator = this.m_workbook.Worksheets.GetEnumerator();
     enumerator.MoveNext();
     this.m_sheet = (Microsoft.Office.Interop.Excel.Worksheet) enumerator.Current;
   }
