@@ -1,7 +1,6 @@
 using Microsoft.Office.Interop.Excel;
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
 public class Spreadsheet
